@@ -1,0 +1,35 @@
+using System;
+
+namespace Resto.Front.Api.LanvaRen.PaymentService
+{
+    /// <summary>
+    /// Reports itself as the default service but as never available; every other member throws
+    /// NotImplementedException, so callers must check IsAvailable before use.
+    /// </summary>
+    internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
+    {
+        public bool IsDefault => true;
+
+        public bool CanPaySilenty { get => throw new NotImplementedException(); }
+
+        public string GetPaymentStatus(string paymentId)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// Always false, so nothing here may be relied on to take or return payments.
+        /// </summary>
+        public bool IsAvailable() => false;
+
+        public string Pay(decimal amount, string description, string metadata = null)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string Return(string paymentId, decimal amount, string description, string metadata = null)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
