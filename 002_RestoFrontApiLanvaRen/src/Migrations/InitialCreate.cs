@@ -33,11 +33,11 @@ namespace Resto.Front.Api.LanvaRen.Migrations
                     {
                         Id = c.Guid(nullable: false),
                         OrderId = c.Guid(nullable: false),
-                        OperationId = c.Guid(nullable: false),
-                        PaymentTypeId = c.Guid(),
-                        Status = c.String(maxLength: 4000),
-                        Uid = c.String(maxLength: 4000),
-                        IsRefund = c.Boolean(nullable: false),
+                        TransactionId = c.Guid(nullable: false),
+                        InternalId = c.Guid(),
+                        PaymentId = c.String(maxLength: 4000),
+                        PaymentStatus = c.String(maxLength: 4000),
+                        IsSuccess = c.Boolean(nullable: false),
                     })
                 .PrimaryKey(t => t.Id);
 

@@ -1,4 +1,4 @@
-namespace Resto.Front.Api.LanvaRen.Services
+namespace Resto.Front.Api.LanvaRen.Services.Cfg
 {
 	/// <summary>
 	/// Read-only view over the application settings; values are read on each access, so changes to
