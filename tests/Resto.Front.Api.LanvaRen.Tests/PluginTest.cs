@@ -63,9 +63,9 @@ namespace Resto.Front.Api.LanvaRen.Tests
             }
         }
 
-        protected void Pay(decimal sum, Guid transactionId, Func<bool> customer = null, IPaymentDataContext context = null) =>
+        protected void Pay(decimal sum, Guid transactionId, Func<bool> customer = null) =>
             WhileCustomerActs(customer, () =>
-                Processor.Pay(sum, Order, new PaymentItem(TalrodexPay), transactionId, null, null, Front, null, Front, context ?? new PaymentDataContext()));
+                Processor.Pay(sum, Order, new PaymentItem(TalrodexPay), transactionId, null, null, Front, null, Front, new PaymentDataContext()));
 
         protected Func<bool> PaysAt(string terminalId, string status = "paid") => () => Middleware.ActAtTerminal(terminalId, status);
 
