@@ -62,6 +62,15 @@ namespace Resto.Front.Api.StandIn
         }
 
         /// <summary>
+        /// How much of the payment has been refunded.
+        /// </summary>
+        public decimal RefundedOf(Guid paymentId)
+        {
+            lock (_lock)
+                return _payments[paymentId].Refunded;
+        }
+
+        /// <summary>
         /// The customer acts at the terminal on its open payment: its status text becomes the given one
         /// (paid, failed, canceled, expired) and the change is pushed to the front's webhook.
         /// Returns false while the terminal has no open payment.
@@ -147,11 +156,9 @@ namespace Resto.Front.Api.StandIn
             var status = DeclineRefunds ? "failed" : "refunded";
             if (!DeclineRefunds)
                 record.Refunded += amount;
-            if (record.Refunded == payment.Amount)
-                record.Payment = WithStatus(payment, "refunded");
 
             var refund = new RefundResponse(true, "re_" + Guid.NewGuid().ToString("N").Substring(0, 10), payment.ExternalId,
-                record.Payment.PaymentStatus, status, amount, request.Currency ?? record.Currency, null);
+                record.Refunded == payment.Amount ? PaymentStatus.Refund : payment.PaymentStatus, status, amount, request.Currency ?? record.Currency, null);
             _refunds.Add(refund.RefundExternalId, refund);
             return refund;
         }
@@ -171,7 +178,6 @@ namespace Resto.Front.Api.StandIn
                 case "failed": return PaymentStatus.Error;
                 case "canceled":
                 case "expired": return PaymentStatus.Cancelled;
-                case "refunded": return PaymentStatus.Refund;
                 default: return PaymentStatus.New;
             }
         }

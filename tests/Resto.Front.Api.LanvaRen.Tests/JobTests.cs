@@ -101,7 +101,7 @@ namespace Resto.Front.Api.LanvaRen.Tests
             Refund(10m, first);
             Processor.ReturnPaymentSilently(4m, Order.Id, TalrodexPay.Id, second, null, null, null, new PaymentDataContext());
 
-            Assert.All(Middleware.PaymentsOn("t-1"), p => Assert.Equal("refunded", p.StatusText));
+            Assert.All(Middleware.PaymentsOn("t-1"), p => Assert.Equal(p.Amount, Middleware.RefundedOf(p.Id)));
         }
 
         [Fact]
