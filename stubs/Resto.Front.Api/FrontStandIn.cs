@@ -47,7 +47,7 @@ namespace Resto.Front.Api.StandIn
 
         public CultureInfo UICulture { get; private set; } = CultureInfo.InvariantCulture;
 
-        public string LogFile => Path.Combine(_dataFolder, "front.log");
+        private string LogFile => Path.Combine(_dataFolder, "front.log");
 
         /// <summary>
         /// Hands the front's services to plug-ins, as the front does before it creates one.
