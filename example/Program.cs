@@ -14,7 +14,7 @@ using Resto.Front.Api.StandIn;
 
 var dataIndex = Array.IndexOf(args, "--data");
 var dataFolder = dataIndex >= 0 ? args[dataIndex + 1] : Path.Combine(Path.GetTempPath(), "talrodexpay-" + Guid.NewGuid().ToString("N"));
-var amounts = args.Where((_, i) => i != dataIndex && i != dataIndex + 1).Select(a => decimal.Parse(a, CultureInfo.InvariantCulture)).ToList();
+var amounts = args.Where((_, i) => dataIndex < 0 || (i != dataIndex && i != dataIndex + 1)).Select(a => decimal.Parse(a, CultureInfo.InvariantCulture)).ToList();
 
 var front = new FrontStandIn(dataFolder);
 front.SetPluginContext();

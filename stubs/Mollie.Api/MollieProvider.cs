@@ -48,14 +48,15 @@ namespace Mollie.Api.StandIn
         }
 
         /// <summary>
-        /// The customer acts at the terminal on its open payment, whose status becomes the given one
-        /// (paid, failed, canceled, expired). Returns false while the terminal has no open payment.
+        /// The customer acts at the terminal on its newest open payment (the one it shows), whose status
+        /// becomes the given one (paid, failed, canceled, expired). Returns false while the terminal has
+        /// no open payment.
         /// </summary>
         public bool ActAtTerminal(string terminalId, string status)
         {
             lock (_lock)
             {
-                var payment = _payments.FirstOrDefault(p => p.TerminalId == terminalId && p.Status == "open");
+                var payment = _payments.LastOrDefault(p => p.TerminalId == terminalId && p.Status == "open");
                 if (payment != null)
                     payment.Status = status;
                 return payment != null;

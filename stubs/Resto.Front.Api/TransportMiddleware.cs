@@ -71,8 +71,9 @@ namespace Resto.Front.Api.StandIn
         }
 
         /// <summary>
-        /// The customer acts at the terminal on its open payment: its status text becomes the given one
-        /// (paid, failed, canceled, expired) and the change is pushed to the front's webhook.
+        /// The customer acts at the terminal on its newest open payment (the one it shows): its status
+        /// text becomes the given one (paid, failed, canceled, expired) and the change is pushed to the
+        /// front's webhook.
         /// Returns false while the terminal has no open payment.
         /// </summary>
         public bool ActAtTerminal(string terminalId, string statusText)
@@ -80,7 +81,7 @@ namespace Resto.Front.Api.StandIn
             Payment payment;
             lock (_lock)
             {
-                var record = _payments.Values.FirstOrDefault(p => p.TerminalId == terminalId && p.Payment.StatusText == "open");
+                var record = _payments.Values.LastOrDefault(p => p.TerminalId == terminalId && p.Payment.StatusText == "open");
                 if (record == null)
                     return false;
                 record.Payment = payment = WithStatus(record.Payment, statusText);
