@@ -13,8 +13,8 @@ namespace Transport.PaymentService.Contracts.FrontPlugin.FromFront
     public class Payment
     {
         /// <summary>
-        /// Metadata has no constructor parameter and no setter, so it stays null and is never
-        /// emitted.
+        /// Metadata has no constructor parameter: it is set after construction, and left out of the
+        /// JSON while null.
         /// </summary>
         public Payment(
             Guid id,
@@ -130,7 +130,7 @@ namespace Transport.PaymentService.Contracts.FrontPlugin.FromFront
         /// Произвольные данные, специфичные для плагина используемые в нем.
         /// </summary>
         [DataMember(IsRequired = false, EmitDefaultValue = false)]
-        public string Metadata { get; }
+        public string Metadata { get; set; }
 
         /// <summary>
         /// Последнее время обновления платежа
