@@ -9,7 +9,7 @@ using Resto.Front.Api.LanvaRen.DAL;
 using Resto.Front.Api.LanvaRen.PaymentProcessor;
 using Resto.Front.Api.LanvaRen.PaymentService;
 using Resto.Front.Api.LanvaRen.PaymentService.MolliePayment;
-using Resto.Front.Api.LanvaRen.PaymentService.TransportPayment;
+using TransportPaymentService = Resto.Front.Api.LanvaRen.PaymentService.TransportPayment.TransportPaymentService;
 using Resto.Front.Api.LanvaRen.Services.Cfg;
 
 namespace Resto.Front.Api.LanvaRen

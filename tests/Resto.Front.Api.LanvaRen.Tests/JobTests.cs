@@ -22,12 +22,12 @@ namespace Resto.Front.Api.LanvaRen.Tests
             Assert.NotNull(Processor);
             Assert.True(Front.HasExternalOperation("CloudApiIn", "Payments_ExternalWebhook"));
 
-            var oldCulture = Front.Culture;
             try
             {
                 Front.ChangeCulture(new CultureInfo("de-DE"));
-                Assert.Equal(oldCulture, CultureInfo.CurrentCulture);
+                Assert.Equal("de-DE", CultureInfo.CurrentCulture.Name);
                 Assert.Equal("de-DE", CultureInfo.CurrentUICulture.Name);
+                Assert.Equal("de-DE", CultureInfo.DefaultThreadCurrentCulture.Name);
                 Assert.Equal("de-DE", CultureInfo.DefaultThreadCurrentUICulture.Name);
             }
             finally

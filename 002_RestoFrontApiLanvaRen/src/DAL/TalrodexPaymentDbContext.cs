@@ -50,14 +50,14 @@ namespace Resto.Front.Api.LanvaRen.DAL
         });
 
         /// <summary>
-        /// The predicate cannot be translated to SQL, and the query is deferred, so errors raised
-        /// while enumerating bypass the wrapper below.
+        /// The predicate cannot be translated to SQL, so the rows are filtered in memory, read inside
+        /// the wrapper below.
         /// </summary>
         internal IEnumerable<T> GetEntities<T>(Predicate<T> condition) where T : class =>
             ExecuteDatabaseOperation(() =>
             {
                 var table = GetTable<T>();
-                return table.Where(entity => condition(entity));
+                return table.AsEnumerable().Where(entity => condition(entity)).ToList();
             });
 
         /// <summary>
@@ -84,10 +84,10 @@ namespace Resto.Front.Api.LanvaRen.DAL
             ExecuteDatabaseOperation(() => Payments.FirstOrDefault(p => p.TransactionId == transactionId));
 
         /// <summary>
-        /// Compares against Id, not an order field; results are deferred like GetEntities.
+        /// Compares against OrderId; the rows are read inside the wrapper, like GetEntities.
         /// </summary>
         public IEnumerable<Payment> GetPaymentByOrderId(Guid orderId) =>
-           ExecuteDatabaseOperation(() => Payments.Where(p => p.Id == orderId));
+           ExecuteDatabaseOperation(() => Payments.Where(p => p.OrderId == orderId).ToList());
 
         /// <summary>
         /// Logs the original exception and throws a new one carrying only a resource message, so

@@ -14,9 +14,9 @@ namespace Resto.Front.Api.LanvaRen.Extensions
 			// Adding the container here means disposing the subscriptions also disposes it.
 			subscriptions.Add(DIContainer.Instance);
 
-            // The handler receives the old and new culture pair; the old culture is passed as the
-            // formatting culture and the new one as the UI culture.
-            subscriptions.Add(notificationService.CurrentCultureChanged.Subscribe(xc => ReinitializeCultureSubscribe(xc.oldCulture, xc.newCulture)));
+            // The handler receives the old and new culture pair; the new culture is applied as both
+            // the formatting and the UI culture.
+            subscriptions.Add(notificationService.CurrentCultureChanged.Subscribe(xc => ReinitializeCultureSubscribe(xc.newCulture, xc.newCulture)));
 
             var provider = DIContainer.Instance.ServiceHost.Services;
             subscriptions.Add(PluginContext.Operations.RegisterPaymentSystem(provider.GetService<IPaymentProcessor>(), false, default(FiscalPaymentTypeGroup)));

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Resto.Front.Api.LanvaRen.PaymentService.Models;
 
 namespace Resto.Front.Api.LanvaRen.PaymentService
 {
@@ -8,6 +10,8 @@ namespace Resto.Front.Api.LanvaRen.PaymentService
     /// </summary>
     internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
     {
+        public string ServiceName => nameof(TransportPaymentService);
+
         public bool IsDefault => true;
 
         public bool CanPaySilenty { get => throw new NotImplementedException(); }
@@ -21,6 +25,18 @@ namespace Resto.Front.Api.LanvaRen.PaymentService
         /// Always false, so nothing here may be relied on to take or return payments.
         /// </summary>
         public bool IsAvailable() => false;
+
+        public bool IsAvailable(Guid? paymentTypeId, string terminalId = null) => IsAvailable();
+
+        public CreatedPaymentData Pay(PaymentData data, string terminalId) => throw new NotImplementedException();
+
+        public string GetPaymentStatus(CreatedPaymentData paymentIds) => throw new NotImplementedException();
+
+        public CreatedRefundData Refund(PaymentData data, CreatedPaymentData paymentIds) => throw new NotImplementedException();
+
+        public string GetRefundStatus(CreatedRefundData data) => throw new NotImplementedException();
+
+        public IEnumerable<MollieTerminalData> GetTerminals() => throw new NotImplementedException();
 
         public string Pay(decimal amount, string description, string metadata = null)
         {

@@ -33,7 +33,7 @@ internal class TerminalUISelector : ITerminalSelector
         // staff choose from a popup.
         var terminalId = terminals.Count() switch
                          {
-                             0 => throw new ArgumentNullException(ErrorMessages.NoTerminals),
+                             0 => throw new ArgumentException(ErrorMessages.NoTerminals),
                              1 => terminals.FirstOrDefault().Id,
                              _ => GetFromUI(terminals),
                          };

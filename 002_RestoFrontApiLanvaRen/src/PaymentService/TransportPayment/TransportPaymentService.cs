@@ -112,15 +112,20 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
 
         var response = _cloudTransportClient.Call<CreatePaymentRequest, CreatePaymentResponse>("PluginsPayments/CreatePayment", request);
         
-        // An external error is only logged here; the payment is still returned to the caller,
-        // unlike Refund, which throws.
+        // An external error that comes with a payment is only logged here, and the payment is
+        // returned to the caller; without a payment the call fails, as Refund does.
         if (response != null && !string.IsNullOrEmpty(response.ExternalError))
         {
             PluginLog.DebugError(PluginContext.Log, response.ExternalError);
         }
 
+        if (response?.Payment == null)
+        {
+            throw new PaymentActionFailedException(string.Format(ErrorMessages.PaymentFailed, response?.ExternalError), false);
+        }
+
         // Registers the payment so its start time counts toward the actualize threshold and
-        // cleanup; this dereferences response, so a null response throws here.
+        // cleanup.
         _transactionStates.GetOrAdd(response.Payment.Id, _ => new TransactionState());
 
         PluginLog.FinishMethod(PluginContext.Log);
