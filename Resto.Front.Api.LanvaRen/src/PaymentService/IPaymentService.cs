@@ -35,6 +35,6 @@ namespace Resto.Front.Api.LanvaRen.PaymentService
 
   internal interface IPaymentServiceInfo
   {
-    bool CanPaySilenty { get; }
+    bool CanPaySilently { get; }
   }
 }

@@ -25,7 +25,7 @@ namespace Resto.Front.Api.LanvaRen.PaymentService
             _storage = storage;
         }
 
-        public bool CanPaySilenty => false;
+        public bool CanPaySilently => false;
 
         public void Pay(PaymentData data, Guid transactionId, ITerminalSelector terminalSelector)
         {

@@ -14,7 +14,7 @@ namespace Resto.Front.Api.LanvaRen.PaymentService
 
         public bool IsDefault => true;
 
-        public bool CanPaySilenty { get => throw new NotImplementedException(); }
+        public bool CanPaySilently { get => throw new NotImplementedException(); }
 
         public string GetPaymentStatus(string paymentId)
         {

@@ -9,12 +9,12 @@ namespace Resto.Front.Api.LanvaRen.PaymentService.Models
 	/// </summary>
 	internal class PaymentData
 	{
-		public PaymentData(decimal amount, string description, Guid orderId, Guid paymentTypeIds, string metadata = null)
+		public PaymentData(decimal amount, string description, Guid orderId, Guid paymentTypeId, string metadata = null)
 		{
 			Amount = amount;
 			Description = description;
 			OrderId = orderId;
-			PaymentTypeId = paymentTypeIds;
+			PaymentTypeId = paymentTypeId;
 			Metadata = metadata;
 		}
 

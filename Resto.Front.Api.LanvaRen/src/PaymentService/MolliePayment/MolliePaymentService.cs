@@ -29,7 +29,7 @@ namespace Resto.Front.Api.LanvaRen.PaymentService.MolliePayment
 		/// </summary>
 		public bool IsDefault => false;
 
-		public bool CanPaySilenty => false;
+		public bool CanPaySilently => false;
 
 		public string ServiceName => "Mollie Local Fallback";
 

@@ -38,7 +38,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
     private readonly ConcurrentDictionary<Guid, TransactionState> _transactionStates = new();
 
     public bool IsDefault => true;
-    public bool CanPaySilenty => false;
+    public bool CanPaySilently => false;
     public string ServiceName => "Transport middleware";
 
     public TransportPaymentService(SettingsService settingsService, CloudApiClient cloudApiClient)
