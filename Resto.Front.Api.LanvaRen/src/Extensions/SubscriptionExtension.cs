@@ -27,7 +27,7 @@ namespace Resto.Front.Api.LanvaRen.Extensions
       subscriptions.Add(DIContainer.Instance);
 
       subscriptions.Add(notificationService.CurrentCultureChanged.Subscribe(
-        xc => { ReinitializeCultureSubscribe(xc.Item2, xc.Item2); }));
+        xc => { ReinitializeCultureSubscribe(xc.newCulture, xc.newCulture); }));
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ namespace Resto.Front.Api.LanvaRen.Extentions
         internal static void Subscribe(this Stack<IDisposable> subscriptions)
         {
             subscriptions.Push(DIContainer.Instance);
-            subscriptions.Push(notificationService.CurrentCultureChanged.Subscribe(xc => ReinitializeCultureSubscribe(xc.Item2, xc.Item2)));
+            subscriptions.Push(notificationService.CurrentCultureChanged.Subscribe(xc => ReinitializeCultureSubscribe(xc.newCulture, xc.newCulture)));
             // The container must already hold an IPaymentProcessor; GetService returns null
             // otherwise and that null is passed to RegisterPaymentSystem.
             var svcProvider = DIContainer.Instance.ServiceHost.Services;

@@ -56,7 +56,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
         
         // An unparsable or payment-less payload is logged and answered with an empty string rather
         // than an exception, so the caller gets no error back.
-        var response = callbackArgs.Item1.TryDeserialize<GetPaymentResponse>();
+        var response = callbackArgs.OriginPayload.TryDeserialize<GetPaymentResponse>();
         if (response?.Payment == null)
         {
             PluginLog.DebugWarn(PluginContext.Log, "Received empty or invalid webhook payload");
