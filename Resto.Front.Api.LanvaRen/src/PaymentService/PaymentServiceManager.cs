@@ -7,6 +7,7 @@ using Resto.Front.Api.Exceptions;
 using Resto.Front.Api.LanvaRen.DAL;
 using Resto.Front.Api.LanvaRen.DAL.Models;
 using Resto.Front.Api.LanvaRen.Extensions;
+using Resto.Front.Api.LanvaRen.PaymentProcessor;
 using Resto.Front.Api.LanvaRen.PaymentService.Models;
 using Resto.Front.Api.LanvaRen.PaymentService.TerminalSelector;
 using Resto.Front.Api.LanvaRen.Services.Cfg;
@@ -130,7 +131,7 @@ namespace Resto.Front.Api.LanvaRen.PaymentService
         {
             // With no payment type of that name, null is passed on and each service's IsAvailable
             // decides.
-            var paymentTypeId = PluginContext.Operations.GetPaymentTypes().FirstOrDefault(p => p.Name == "TalrodexPay")?.Id;
+            var paymentTypeId = PluginContext.Operations.GetPaymentTypes().FirstOrDefault(p => p.Name == TalrodexPaymentProcessor.PaymentName)?.Id;
             return GetAvailableService(paymentTypeId).GetTerminals();
         }
 

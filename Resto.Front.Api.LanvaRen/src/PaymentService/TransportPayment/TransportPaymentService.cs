@@ -9,6 +9,7 @@ using Resto.Front.Api.LanvaRen.Resources;
 using Resto.Front.Api.LanvaRen.Services.Cfg;
 using Resto.Front.Api.CloudApi.Client;
 using Transport.PaymentService.Contracts.FrontPlugin.FromFront;
+using ToFront = Transport.PaymentService.Contracts.FrontPlugin.ToFront;
 
 namespace Resto.Front.Api.LanvaRen.PaymentService.TransportPayment;
 
@@ -32,7 +33,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
 
     private const int ActualizeThresholdMs = 10000;
     private const string ExternalCloudServiceName = "CloudApiIn";
-    private const string OperationName = "Payments_ExternalWebhook";
+    private const string OperationName = ToFront.RouteNames.PaymentsExternalWebhook;
     private readonly SettingsService _settingsService;
     private readonly CloudApiClient _cloudTransportClient;
     private readonly ConcurrentDictionary<Guid, TransactionState> _transactionStates = new();
@@ -79,7 +80,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
         var request = new CheckAliveRequest(paymentTypeId, terminalId);
         try
         {
-            var response = _cloudTransportClient.Call<CheckAliveRequest, CheckAliveResponse>("PluginsPayments/CheckAlive", request);
+            var response = _cloudTransportClient.Call<CheckAliveRequest, CheckAliveResponse>(RouteNames.CheckAlive, request);
             if (response != null && !string.IsNullOrEmpty(response.Error))
             {
                 PluginLog.DebugError(PluginContext.Log, string.Format(ErrorMessages.TransportServiceError, response.Error));
@@ -110,7 +111,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
             terminalId
         );
 
-        var response = _cloudTransportClient.Call<CreatePaymentRequest, CreatePaymentResponse>("PluginsPayments/CreatePayment", request);
+        var response = _cloudTransportClient.Call<CreatePaymentRequest, CreatePaymentResponse>(RouteNames.CreatePayment, request);
         
         // An external error that comes with a payment is only logged here, and the payment is
         // returned to the caller; without a payment the call fails, as Refund does.
@@ -172,7 +173,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
         }
 
         var request = new GetPaymentRequest(paymentId, shouldActualize);
-        var response = _cloudTransportClient.Call<GetPaymentRequest, GetPaymentResponse>("PluginsPayments/GetPaymentInfo", request);
+        var response = _cloudTransportClient.Call<GetPaymentRequest, GetPaymentResponse>(RouteNames.GetPaymentInfo, request);
         
         PluginLog.DebugInfo(PluginContext.Log, "Response", response);
         PluginLog.FinishMethod(PluginContext.Log);
@@ -192,7 +193,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
             data.Amount,
             _settingsService.Currency);
 
-        var response = _cloudTransportClient.Call<CreateRefundRequest, RefundResponse>("PluginsPayments/RefundPayment", request);
+        var response = _cloudTransportClient.Call<CreateRefundRequest, RefundResponse>(RouteNames.RefundPayment, request);
 
         if (response != null && !string.IsNullOrEmpty(response.ExternalError))
         {
@@ -210,7 +211,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
         PluginLog.StartMethod(PluginContext.Log);
 
         var request = new GetRefundRequest(data.InternalId!.Value, data.RefundId);
-        var response = _cloudTransportClient.Call<GetRefundRequest, RefundResponse>("PluginsPayments/GetRefundInfo", request);
+        var response = _cloudTransportClient.Call<GetRefundRequest, RefundResponse>(RouteNames.GetRefundInfo, request);
 
         PluginLog.FinishMethod(PluginContext.Log);
         return response!.RefundStatusText;
@@ -220,7 +221,7 @@ internal class TransportPaymentService : IPaymentService, IPaymentServiceInfo
     {
         PluginLog.StartMethod(PluginContext.Log);
         // ListTerminals takes no request body, so null is sent.
-        var response = _cloudTransportClient.Call<object, ListTerminalsResponse>("PluginsPayments/ListTerminals", null);
+        var response = _cloudTransportClient.Call<object, ListTerminalsResponse>(RouteNames.ListTerminals, null);
         var terminals = response!.Terminals.Select(t => new MollieTerminalData(t.Id, t.Brand, t.Model, t.SerialNumber, t.Description)).ToList();
         PluginLog.FinishMethod(PluginContext.Log);
         return terminals;
