@@ -12,9 +12,9 @@ using Xunit;
 namespace Resto.Front.Api.LanvaRen.Tests
 {
     /// <summary>
-    /// One test for each job, run as the front runs the plug-in.
+    /// What the front does with the plug-in, run as the front runs it.
     /// </summary>
-    public class JobTests : PluginTest
+    public class TalrodexPaymentPluginTests : PluginTest
     {
         [Fact]
         public void StartRegistersTalrodexPayAndTheWebhookFollowsCulturesAndDisposeUnregisters()
